@@ -1,0 +1,12 @@
+using UnityEngine;
+public class ViewportScaler : MonoBehaviour
+{
+    /// <summary>
+    /// Width keeps full scale; height scales to nine tenths.
+    /// </summary>
+    private const float WIDTH_RATIO = 1f;
+    private const float HEIGHT_RATIO = 0.9f;
+    void Start()
+    {
+    }
+}
