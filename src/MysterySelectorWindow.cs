@@ -10,6 +10,7 @@ using TMPro;
 using DRAVATRO.UI;
 using System;
 using UnityEngine.EventSystems;
+using ApplicationSetting = DRAVATRO.ApplicationSetting;
 
 public class MysterySelectorWindow : BaseWindow
 {

@@ -1,0 +1,47 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace DRAVATRO
+{
+    /// <summary>
+    /// Loads the queued asset bundles, then removes m_ToRemove, opens m_NextWindow and closes.
+    /// </summary>
+    public class LoadingWindow : BaseWindow
+    {
+        public static WindowID.ID m_ToRemove;
+        public static WindowID.ID m_NextWindow;
+        /// <summary>
+        /// Opens the next window before the bundles load instead of after.
+        /// </summary>
+        public static bool m_AddWindowBefore;
+        public static int m_NumberOfAssetBundlesToLoad;
+        public static List<string> m_NextBundlesToLoad = new List<string>();
+        public static bool m_DownloadingBundles;
+
+        protected override void WindowOpened()
+        {
+            base.WindowOpened();
+            StartCoroutine(LoadSequence());
+        }
+
+        private IEnumerator LoadSequence()
+        {
+            if (m_AddWindowBefore)
+            {
+                WindowManager.Instance.AddWindow(m_NextWindow);
+            }
+            List<string> bundles = new List<string>(m_NextBundlesToLoad);
+            m_NextBundlesToLoad.Clear();
+            foreach (string bundle in bundles)
+            {
+                yield return AssetbundleManager.Instance.LoadAssetBundle(bundle);
+            }
+            WindowManager.Instance.RemoveWindow(m_ToRemove, false);
+            if (!m_AddWindowBefore)
+            {
+                WindowManager.Instance.AddWindow(m_NextWindow);
+            }
+            Close(false);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace DRAVATRO
+{
+    public class WindowID
+    {
+        public enum ID
+        {
+            TitleWindow,
+            MysteryVanWindow,
+            MysterySelectorWindow,
+            CutsceneWindow,
+            LoadingWindow,
+            IntroLoadingWindow,
+            MessagePopup,
+            NoInternetPopup,
+            SettingsPopup,
+            AgeGatePopup,
+            BonanzaIntroPopup
+        }
+    }
+}
