@@ -64,6 +64,7 @@ namespace CostumeSystem
             InitDictionary();
 
             AssetbundleManager.Instance.RegisterOnBundleLoaded(OnBundleLoaded);
+            OnSaveLoaded += OnSave_Loaded;
 
             SaveGameManager.Instance.Register(GetType().ToString(),
                                             new DRAVATRO.SaveGame.RegisteredGameData.Load(LoadGame),

@@ -7,6 +7,7 @@ namespace DRAVATRO
             TitleWindow,
             MysteryVanWindow,
             MysterySelectorWindow,
+            LocationSelectorWindow,
             CutsceneWindow,
             LoadingWindow,
             IntroLoadingWindow,
