@@ -343,18 +343,15 @@ namespace CostumeSystem
         {
             // Additive starts at 0 and counts each costume at its full value. Multiplicative
             // starts at 1 and counts each at half its value, so two costumes worth 2 each give 1 +
-            // 1 + 1 = 3.
-            float retValue = 0f;
+            // 1 + 1 = 3. In demo mode each keeps its starting value.
+            float retValue = i_Operation == BonusOperation.Multiplicative ? 1f : 0f;
             float multiplyValue = 1f;
 
             // Don't change value when this is a demo
             if (!ApplicationManager.Instance.m_Demo)
             {
-                // In demo mode neither operation is applied, so the result is 0 for both, which is
-                // not the neutral value 1 for Multiplicative.
                 if (i_Operation == BonusOperation.Multiplicative)
                 {
-                    retValue = 1f;
                     multiplyValue = 0.5f;
                 }
 
