@@ -98,6 +98,7 @@ public class MysteryVanCostumeBonanzaHandler : MonoBehaviour
         if (!ProgressionManager.Instance.BonanzaIntroPopupShown)
         {
             WindowManager.Instance.AddWindow(WindowID.ID.BonanzaIntroPopup, null);
+            ProgressionManager.Instance.BonanzaIntroPopupShown = true;
         }
     }
 
