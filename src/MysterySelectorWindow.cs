@@ -475,6 +475,7 @@ public class MysterySelectorWindow : BaseWindow
             yield return new WaitForSeconds(0.5f); //wait for the map to finish sliding in
             m_BonanzaCoinIconAnimator.SetTrigger("Bounce");
         }
+        ProgressionManager.Instance.BonanzaMysterySelectorScrolled = true;
     }
 
     private void PlayShowCellphoneCutscene()
@@ -562,7 +563,10 @@ public class MysterySelectorWindow : BaseWindow
         WindowManager.Instance.ActivateInput(true);
         // Asks at most once per session and never when the player is marked under 13.
         if( !ProgressionManager.Instance.AskedToRateThisSession && !ProgressionManager.Instance.IsUnder13 )
+        {
+            ProgressionManager.Instance.AskedToRateThisSession = true;
             CoreFunctionalities.Instance.ShowRateThisAppDialog(LocalizationManager.Instance.GetString(LocID.id_RateThisApp_Title), LocalizationManager.Instance.GetString(LocID.id_RateThisApp_Description), LocalizationManager.Instance.GetString(LocID.id_UIText_Yes), LocalizationManager.Instance.GetString(LocID.id_UIText_No), RateThisAppCallback);
+        }
     }
     #endregion
 

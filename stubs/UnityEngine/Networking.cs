@@ -114,7 +114,12 @@ namespace UnityEngine.Networking
 {
     public class DownloadHandler
     {
-        public byte[] data { get; internal set; }
+        internal Task<FetchResult> m_Fetch;
+
+        public byte[] data
+        {
+            get { return m_Fetch != null && m_Fetch.IsCompleted ? m_Fetch.Result.m_Data : null; }
+        }
     }
 
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
@@ -187,11 +192,8 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            m_Fetch = FetchResult.Start(url, m_Cancel.Token).ContinueWith(task =>
-            {
-                downloadHandler.data = task.Result.m_Data;
-                return task.Result;
-            });
+            m_Fetch = FetchResult.Start(url, m_Cancel.Token);
+            downloadHandler.m_Fetch = m_Fetch;
             return new UnityWebRequestAsyncOperation(this);
         }
 
