@@ -72,6 +72,11 @@ namespace DRAVATRO
 				m_OnBundleLoadingProgression(m_WebRequest.downloadProgress);
 			}
 
+			if (m_WebRequest != null)
+			{
+				m_RequestTimeout += Time.deltaTime;
+			}
+
 			if (m_RequestTimeout > 20.0f)
 			{
 				if (Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.MessagePopup) == null || Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.NoInternetPopup) == null)

@@ -26,9 +26,9 @@ namespace DRAVATRO.Assetbundles
 
 			public List<string> GetAssetbundleNames()
 			{
-				// The type is resolved through the assembly that holds AssetbundleForScene, not
-				// through Type.GetType.
-				Type type = typeof(AssetbundleForScene).Assembly.GetType(m_TypeName);
+				// The type is resolved by its assembly-qualified name, so it may live in any
+				// loaded assembly.
+				Type type = Type.GetType(m_TypeName);
 				MethodInfo mInfo = type.GetMethod(m_Method);
 
 				// The declaring type's base must expose a static Instance property; its getter

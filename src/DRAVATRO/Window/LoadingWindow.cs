@@ -30,12 +30,11 @@ namespace DRAVATRO
             {
                 WindowManager.Instance.AddWindow(m_NextWindow);
             }
-            List<string> bundles = new List<string>(m_NextBundlesToLoad);
-            m_NextBundlesToLoad.Clear();
-            foreach (string bundle in bundles)
+            for (int i = 0; i < m_NextBundlesToLoad.Count; i++)
             {
-                yield return AssetbundleManager.Instance.LoadAssetBundle(bundle);
+                yield return AssetbundleManager.Instance.LoadAssetBundle(m_NextBundlesToLoad[i]);
             }
+            m_NextBundlesToLoad.Clear();
             WindowManager.Instance.RemoveWindow(m_ToRemove, false);
             if (!m_AddWindowBefore)
             {
