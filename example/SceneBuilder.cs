@@ -93,7 +93,12 @@ namespace Example
         /// </summary>
         public static T Part<T>(Component i_Owner, string i_Field) where T : Component
         {
-            T part = AddChild(i_Owner, i_Field.Substring(2)).AddComponent<T>();
+            GameObject child = AddChild(i_Owner, i_Field.Substring(2));
+            T part = child.GetComponent<T>();
+            if (part == null)
+            {
+                part = child.AddComponent<T>();
+            }
             Engine.Set(i_Owner, i_Field, part);
             return part;
         }
