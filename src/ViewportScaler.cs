@@ -8,5 +8,8 @@ public class ViewportScaler : MonoBehaviour
     private const float HEIGHT_RATIO = 0.9f;
     void Start()
     {
+        Camera viewportCamera = GetComponent<Camera>();
+        Rect viewport = viewportCamera.rect;
+        viewportCamera.rect = new Rect(viewport.x, viewport.y, viewport.width * WIDTH_RATIO, viewport.height * HEIGHT_RATIO);
     }
 }
