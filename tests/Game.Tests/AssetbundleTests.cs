@@ -131,7 +131,7 @@ namespace Game.Tests
         {
             m_Manager.LoadAssetBundle("a");
             m_Manager.LoadAssetBundle("b");
-            Assert.Equal(1, WindowManager.Instance.ActiveWindows.FindAll(id => id == WindowID.ID.NoInternetPopup).Count);
+            Assert.Single(WindowManager.Instance.ActiveWindows, WindowID.ID.NoInternetPopup);
 
             CloseNoInternetPopup();
 
