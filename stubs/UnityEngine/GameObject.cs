@@ -17,10 +17,6 @@ namespace UnityEngine
         internal bool m_IsAsset;
         private readonly Transform m_Transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string i_Name)
         {
             name = i_Name;
@@ -161,11 +157,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return m_Children.Count; }
-        }
-
-        public Transform GetChild(int i_Index)
-        {
-            return m_Children[i_Index];
         }
 
         public void SetParent(Transform i_Parent, bool i_WorldPositionStays = true)
