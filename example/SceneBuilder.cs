@@ -158,8 +158,8 @@ namespace Example
         }
 
         /// <summary>
-        /// Points the AssetbundleManager at the server and loads the bundles, as the title screen
-        /// would.
+        /// Points the AssetbundleManager at the server and loads the bundles one after another, as
+        /// LoadingWindow does.
         /// </summary>
         public static AssetbundleManager LoadBundles(BundleServer i_Server, params string[] i_Names)
         {
@@ -170,8 +170,8 @@ namespace Example
             foreach (string bundleName in i_Names)
             {
                 manager.LoadAssetBundle(bundleName);
+                Run(0.2f);
             }
-            Run(0.2f);
             return manager;
         }
         #endregion

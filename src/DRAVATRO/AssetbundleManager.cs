@@ -476,6 +476,13 @@ namespace DRAVATRO
 			}
 
 			StopAllCoroutines();
+			foreach (string bundleName in new List<string>(m_Bundles.Keys))
+			{
+				if (!m_Bundles[bundleName].m_IsLoaded)
+				{
+					m_Bundles.Remove(bundleName);
+				}
+			}
 			m_InitLaunched = false;
 			m_IsReady = false;
 			Initialize();
@@ -486,6 +493,8 @@ namespace DRAVATRO
 			LoadingWindow.m_NextBundlesToLoad.Add("additionalcharacters");
 			LoadingWindow.m_NextBundlesToLoad.Add("additionalcostumes");
 			LoadingWindow.m_NextBundlesToLoad.Add("generic");
+			Singleton<WindowManager>.Instance.RemoveWindow(WindowID.ID.LoadingWindow, false);
+			Singleton<WindowManager>.Instance.RemoveWindow(WindowID.ID.IntroLoadingWindow, false);
 			Singleton<WindowManager>.Instance.AddWindow(WindowID.ID.IntroLoadingWindow);
 		}
 

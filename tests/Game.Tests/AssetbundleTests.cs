@@ -73,7 +73,7 @@ namespace Game.Tests
         {
             Assert.Contains(WindowID.ID.IntroLoadingWindow, WindowManager.Instance.ActiveWindows);
             Assert.Equal(WindowID.ID.TitleWindow, LoadingWindow.m_NextWindow);
-            Assert.Equal(DEFAULT_BUNDLES, LoadingWindow.m_NextBundlesToLoad);
+            Assert.Empty(LoadingWindow.m_NextBundlesToLoad);
         }
 
         [Fact]
@@ -148,10 +148,30 @@ namespace Game.Tests
             Assert.Contains(WindowID.ID.NoInternetPopup, WindowManager.Instance.ActiveWindows);
             Assert.Null(m_Manager.GetAssetBundle("missing"));
 
-            LoadingWindow.m_NextBundlesToLoad.Clear();
             CloseNoInternetPopup();
 
             AssertRetried();
+            Assert.DoesNotContain(WindowID.ID.LoadingWindow, WindowManager.Instance.ActiveWindows);
+            Assert.False(m_Manager.Bundles.ContainsKey("missing"));
+        }
+
+        [Fact]
+        public void AFailedDownloadInTheIntroLoadingWindow_EachCloseOfThePopupTriesTheDefaultsAgain()
+        {
+            Initialize();
+            LoadingWindow.m_NextBundlesToLoad.Add("missing");
+            WindowManager.Instance.AddWindow(WindowID.ID.IntroLoadingWindow);
+            SceneBuilder.Run(0.2f);
+
+            for (int i = 0; i < 2; i++)
+            {
+                CloseNoInternetPopup();
+                SceneBuilder.Run(5f);
+            }
+
+            Assert.Equal(new[] { WindowID.ID.IntroLoadingWindow, WindowID.ID.NoInternetPopup }, WindowManager.Instance.ActiveWindows);
+            Assert.NotEmpty(m_Manager.Bundles);
+            Assert.All(m_Manager.Bundles.Keys, bundleName => Assert.Contains(bundleName, DEFAULT_BUNDLES));
         }
 
         [Fact]

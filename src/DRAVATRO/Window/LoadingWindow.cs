@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace DRAVATRO
 {
     /// <summary>
-    /// Loads the queued asset bundles, then removes m_ToRemove, opens m_NextWindow and closes.
+    /// Takes the queued asset bundles when it opens and loads them, then removes m_ToRemove, opens
+    /// m_NextWindow and closes.
     /// </summary>
     public class LoadingWindow : BaseWindow
     {
@@ -30,11 +31,12 @@ namespace DRAVATRO
             {
                 WindowManager.Instance.AddWindow(m_NextWindow);
             }
-            for (int i = 0; i < m_NextBundlesToLoad.Count; i++)
-            {
-                yield return AssetbundleManager.Instance.LoadAssetBundle(m_NextBundlesToLoad[i]);
-            }
+            List<string> bundles = new List<string>(m_NextBundlesToLoad);
             m_NextBundlesToLoad.Clear();
+            for (int i = 0; i < bundles.Count; i++)
+            {
+                yield return AssetbundleManager.Instance.LoadAssetBundle(bundles[i]);
+            }
             WindowManager.Instance.RemoveWindow(m_ToRemove, false);
             if (!m_AddWindowBefore)
             {
