@@ -526,7 +526,7 @@ public class MysterySelectorWindow : BaseWindow
         // Solve() must come before the next UpdateMysteryPanel so the solved tick shows the new
         // state.
         m_Mysteries[m_CurrentMysteryIndex].Solve();
-        m_MysterySolvedImg.GetComponentInChildren<Animator>().SetTrigger("Solved");
+        m_MysterySolvedImg.GetComponentInChildren<Animator>(true).SetTrigger("Solved");
         AudioManager.Instance.Play(AudioID_Global.ui_mystery_selector_mystery_completed);
         yield return new WaitForSeconds(0.5f);
 

@@ -261,6 +261,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Runs the routine up to its next yield and puts it last, so that routines whose waits end
+        /// in the same frame resume in the order their waits began, as in the engine.
+        /// </summary>
         private static void Advance(Coroutine i_Coroutine)
         {
             bool running = i_Coroutine.m_Routine.MoveNext();
@@ -275,6 +279,8 @@ namespace UnityEngine
             }
             i_Coroutine.m_Wait = i_Coroutine.m_Routine.Current;
             i_Coroutine.m_WaitFrame = s_Frame;
+            s_Coroutines.Remove(i_Coroutine);
+            s_Coroutines.Add(i_Coroutine);
             WaitForSeconds seconds = i_Coroutine.m_Wait as WaitForSeconds;
             if (seconds != null)
             {

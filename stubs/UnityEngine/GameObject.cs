@@ -94,9 +94,9 @@ namespace UnityEngine
             return default(T);
         }
 
-        internal void CollectInChildren<T>(List<T> io_Found)
+        internal void CollectInChildren<T>(List<T> io_Found, bool i_IncludeInactive)
         {
-            if (!m_ActiveSelf)
+            if (!m_ActiveSelf && !i_IncludeInactive)
             {
                 return;
             }
@@ -109,7 +109,7 @@ namespace UnityEngine
             }
             foreach (Transform child in m_Transform)
             {
-                child.gameObject.CollectInChildren(io_Found);
+                child.gameObject.CollectInChildren(io_Found, i_IncludeInactive);
             }
         }
 

@@ -90,19 +90,19 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public T GetComponentInChildren<T>()
+        public T GetComponentInChildren<T>(bool i_IncludeInactive = false)
         {
-            T[] found = GetComponentsInChildren<T>();
+            T[] found = GetComponentsInChildren<T>(i_IncludeInactive);
             return found.Length > 0 ? found[0] : default(T);
         }
 
         /// <summary>
-        /// This object and its children, skipping inactive objects, as the engine does.
+        /// This object and its children, skipping inactive objects unless asked, as the engine does.
         /// </summary>
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool i_IncludeInactive = false)
         {
             List<T> found = new List<T>();
-            m_GameObject.CollectInChildren(found);
+            m_GameObject.CollectInChildren(found, i_IncludeInactive);
             return found.ToArray();
         }
     }

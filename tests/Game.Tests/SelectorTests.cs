@@ -260,6 +260,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UnlockSequence_OnAPreviewMysteryUnder10Games_RunsToItsEnd()
+        {
+            int saves = 0;
+            SaveGameManager.Instance.Register("Probe", reader => { }, writer => saves++, () => { });
+            m_Mysteries[1].HighestLocationDone = 2;
+
+            Open();
+            SceneBuilder.Run(4f);
+
+            Assert.True(m_Mysteries[1].Solved);
+            Assert.Equal(1, saves);
+            Assert.True(WindowManager.Instance.InputActive);
+            Assert.Equal("The Ghost Ship", Text("MysteryTitleLabel"));
+            Assert.True(ProgressionManager.Instance.AskedToRateThisSession);
+        }
+
+        [Fact]
+        public void UnlockSequence_ShowsTheLockOfTheRevealedMystery_UntilTheRefreshASecondLater()
+        {
+            m_Mysteries[1].HighestLocationDone = 2;
+            m_Mysteries[1].Info.m_GameCount = 12;
+            m_Mysteries[2].Locked = false;
+            m_Mysteries[2].Downloaded = true;
+
+            Open();
+            SceneBuilder.Run(2.15f);
+
+            Assert.True(Shown("LockAnim"));
+            Assert.True(SceneBuilder.Find<Animator>(m_Selector, "LockAnim").IsTriggerSet("OUT"));
+            Assert.False(Shown("PlayButton"));
+            Assert.False(Shown("DownloadButton"));
+
+            SceneBuilder.Run(1f);
+            Assert.False(Shown("LockAnim"));
+            Assert.True(Shown("PlayButton"));
+        }
+
+        [Fact]
         public void UnlockSequence_ForAPlayerUnder13_AsksNoRating()
         {
             ProgressionManager.Instance.IsUnder13 = true;
