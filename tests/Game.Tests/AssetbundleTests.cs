@@ -64,6 +64,14 @@ namespace Game.Tests
             SceneBuilder.Run(1f);
         }
 
+        private void FailADownloadInside(WindowID.ID i_LoadingWindow)
+        {
+            Initialize();
+            LoadingWindow.m_NextBundlesToLoad.Add("missing");
+            WindowManager.Instance.AddWindow(i_LoadingWindow);
+            SceneBuilder.Run(0.2f);
+        }
+
         private static void CloseNoInternetPopup()
         {
             SceneBuilder.Tap(WindowManager.Instance.GetWindow(WindowID.ID.NoInternetPopup), "CloseButton");
@@ -141,10 +149,7 @@ namespace Game.Tests
         [Fact]
         public void ABundleMissingFromTheServer_WhileLoading_OpensNoInternetPopup_AndClosingItRetries()
         {
-            Initialize();
-            LoadingWindow.m_NextBundlesToLoad.Add("missing");
-            WindowManager.Instance.AddWindow(WindowID.ID.LoadingWindow);
-            SceneBuilder.Run(0.2f);
+            FailADownloadInside(WindowID.ID.LoadingWindow);
             Assert.Contains(WindowID.ID.NoInternetPopup, WindowManager.Instance.ActiveWindows);
             Assert.Null(m_Manager.GetAssetBundle("missing"));
 
@@ -158,10 +163,7 @@ namespace Game.Tests
         [Fact]
         public void AFailedDownloadInTheIntroLoadingWindow_EachCloseOfThePopupTriesTheDefaultsAgain()
         {
-            Initialize();
-            LoadingWindow.m_NextBundlesToLoad.Add("missing");
-            WindowManager.Instance.AddWindow(WindowID.ID.IntroLoadingWindow);
-            SceneBuilder.Run(0.2f);
+            FailADownloadInside(WindowID.ID.IntroLoadingWindow);
 
             for (int i = 0; i < 2; i++)
             {
