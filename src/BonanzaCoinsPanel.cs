@@ -39,13 +39,14 @@ public class BonanzaCoinsPanel : MonoBehaviour
 
         m_BonanzaPanelAnimator = GetComponent<Animator>();
         m_BonanzaPanelAnimator.SetTrigger("Transfer");
-        // The amount is read and the coins are zeroed before the delay, so the same coins cannot
-        // be transferred twice. The snacks are credited after 0.8 s to match the animation.
+        // The coins are moved to the snacks before the delay, so the same coins can be neither
+        // transferred twice nor lost when the panel goes away. The new count shows after 0.8 s to
+        // match the animation.
         int transferredCurrency = ProgressionManager.Instance.BonanzaCoins;
 
         ProgressionManager.Instance.BonanzaCoins = 0;
-        yield return new WaitForSeconds(0.8f);
         ProgressionManager.Instance.ScoobySnacks += transferredCurrency;
+        yield return new WaitForSeconds(0.8f);
         m_ScoobySnackCount.text = ProgressionManager.Instance.ScoobySnacks.ToString();
     }
 }

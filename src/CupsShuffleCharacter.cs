@@ -99,7 +99,10 @@ public class CupsShuffleCharacter : MonoBehaviour
         
         this.InitRunningVFX();
 
-        m_RunningAudio.clip = m_RunningAudioAsset.Load<AudioClip>();
+        if(m_RunningAudio != null)
+        {
+            m_RunningAudio.clip = m_RunningAudioAsset.Load<AudioClip>();
+        }
     }
 
     public void StartRun(CupsShuffleDoor i_DoorGoal, float i_Speed)

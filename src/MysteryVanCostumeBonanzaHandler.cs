@@ -33,6 +33,14 @@ public class MysteryVanCostumeBonanzaHandler : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        if (CostumeBonanzaManager.Exists())
+        {
+            CostumeBonanzaManager.Instance.OnMediaDataDownloaded -= UpdateBonanzaText;
+        }
+    }
+
     private void Update()
     {
         // Before the event starts, the timer is hidden; it is hidden again every frame, and

@@ -531,9 +531,21 @@ namespace CostumeSystem
         #region Save/Load
         public void ResetData()
         {
-            // Only the costumes are rebuilt here; m_Equipments keeps its current contents.
+            // Every slot is emptied first, so no costume stays worn once the costumes are rebuilt.
+            foreach (var item in m_Equipments)
+            {
+                foreach (int slot in new List<int>(item.Value.m_Costumes.Keys))
+                {
+                    if (m_RegisteredCharacters.ContainsKey(item.Key))
+                    {
+                        Unequip(item.Key, (CostumeType)slot);
+                    }
+                    item.Value.m_Costumes[slot] = String.Empty;
+                }
+            }
+
             m_Costumes = new Dictionary<string, Costume>();
-            Destroy(m_Data);
+            Destroy(m_Data.gameObject);
             m_Data = Instantiate(m_DataPrefab, transform);
 
             InitDictionary();

@@ -152,13 +152,15 @@ namespace DRAVATRO
 
 				AssetBundle myLoadedAssetBundle = bundleLoadRequest.assetBundle;
 
-				m_Manifest = myLoadedAssetBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
+				// A corrupt file loads as no bundle, which counts as a missing manifest.
+				m_Manifest = myLoadedAssetBundle != null ? myLoadedAssetBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest") : null;
 				if (m_Manifest == null)
 					FailurePopup();
 				else
 					m_IsReady = true;
 
-				myLoadedAssetBundle.Unload(false);
+				if (myLoadedAssetBundle != null)
+					myLoadedAssetBundle.Unload(false);
 			}
 
 			m_InitLaunched = false;
@@ -286,7 +288,13 @@ namespace DRAVATRO
 
 					string urlDep = m_ServerPath + dependency;
 
-					yield return StartCoroutine(DownloadAssetBundle(urlDep, m_Manifest.GetAssetBundleHash(dependency)));
+					// m_WebRequest holds one download at a time, so a load waits for the one under way.
+					while (m_WebRequest != null)
+					{
+						yield return null;
+					}
+
+					yield return StartCoroutine(DownloadAssetBundle(urlDep, m_Manifest.GetAssetBundleHash(dependency), i_OnFailure));
 
 					try
 					{
@@ -306,6 +314,7 @@ namespace DRAVATRO
 						m_Bundles[dependency].m_IsLoaded = false;
 					}
 
+					m_WebRequest.Dispose();
 					m_WebRequest = null;
 				}
 				else
@@ -336,6 +345,11 @@ namespace DRAVATRO
 
 			if (m_WebRequest.isHttpError || m_WebRequest.isNetworkError)
 			{
+				if (i_OnFailure != null)
+				{
+					i_OnFailure.Invoke();
+				}
+
 				LoadingWindow loading = (LoadingWindow)Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.IntroLoadingWindow);
 				if (loading == null)
 				{

@@ -107,7 +107,7 @@ namespace Game.Tests
             Resources.Place("Assets/A.prefab", Engine.NewAsset("A"));
             Initialize();
 
-            Load("a");
+            m_Manager.LoadAssetBundle("a");
             Load("b");
 
             Assert.Equal(new[] { "base", "shared", "a", "b" }, m_Loaded);
@@ -158,6 +158,18 @@ namespace Game.Tests
             AssertRetried();
             Assert.DoesNotContain(WindowID.ID.LoadingWindow, WindowManager.Instance.ActiveWindows);
             Assert.False(m_Manager.Bundles.ContainsKey("missing"));
+        }
+
+        [Fact]
+        public void AFailedDownload_CallsTheLoadsFailureAction()
+        {
+            Initialize();
+            bool failed = false;
+
+            m_Manager.LoadAssetBundle("missing", () => failed = true);
+            SceneBuilder.Run(0.2f);
+
+            Assert.True(failed);
         }
 
         [Fact]

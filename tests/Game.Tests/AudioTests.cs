@@ -122,6 +122,10 @@ namespace Game.Tests
             m_Container.m_BlendPower = 85f;
             Engine.Step(0.05f);
             Assert.Equal(1f, Volume(3));
+
+            m_Container.SetVolume(0.5f);
+            Engine.Step(0.05f);
+            Assert.Equal(0.5f, Volume(3));
         }
 
         [Fact]

@@ -131,10 +131,17 @@ namespace Game.Tests
             SceneBuilder.Run(1.5f);
             Assert.True(after.GetComponent<Animator>().IsTriggerSet("Transfer"));
             Assert.Equal(0, ProgressionManager.Instance.BonanzaCoins);
-            Assert.Equal(10, ProgressionManager.Instance.ScoobySnacks);
+            Assert.Equal(15, ProgressionManager.Instance.ScoobySnacks);
+            Assert.NotEqual("15", Text(after, "ScoobySnackCount"));
+            SceneBuilder.Run(0.8f);
+            Assert.Equal("15", Text(after, "ScoobySnackCount"));
+
+            // Leaving the screen during the transfer loses no coins.
+            BonanzaCoinsPanel left = NewCoinsPanel(5);
+            SceneBuilder.Run(1.6f);
+            GameObject.Destroy(left.gameObject);
             SceneBuilder.Run(0.8f);
             Assert.Equal(15, ProgressionManager.Instance.ScoobySnacks);
-            Assert.Equal("15", Text(after, "ScoobySnackCount"));
         }
 
         [Fact]
@@ -158,9 +165,11 @@ namespace Game.Tests
             Assert.Contains(WindowID.ID.BonanzaIntroPopup, WindowManager.Instance.ActiveWindows);
 
             WindowManager.Instance.RemoveWindow(WindowID.ID.BonanzaIntroPopup, false);
+            GameObject.Destroy(panel.gameObject);
             SceneBuilder.NewVanPanel();
             SceneBuilder.Run(0.1f);
             Assert.DoesNotContain(WindowID.ID.BonanzaIntroPopup, WindowManager.Instance.ActiveWindows);
+            Assert.Equal(2, m_Bonanza.OnMediaDataDownloaded.GetInvocationList().Length);
         }
 
         [Fact]

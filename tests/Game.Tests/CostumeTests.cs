@@ -132,6 +132,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ResetData_TakesOffWhatIsWorn_SoNoBonusStays()
+        {
+            Equip("ScoobyDoo", CostumeType.Head, "CowboyHat");
+
+            m_Manager.ResetData();
+
+            Assert.Empty(m_Manager.GetAllCostumesUsedNames());
+            Assert.Equal(0f, m_Manager.GetBonusValue(CostumeBonusType.IncreaseTimer, CostumeManager.BonusOperation.Additive));
+            Assert.Equal(0, m_Scooby.transform.FindNode("Head").childCount);
+        }
+
+        [Fact]
         public void CanBuyCostume_ComparesThePriceWithTheCostumesCurrency_AndUnlockedCostumesAreListed()
         {
             m_Manager.GetCostumeDataByName("ChefScarf").m_CostumeCurrency = CostumeData.CostumeCurrency.BonanzaCoins;

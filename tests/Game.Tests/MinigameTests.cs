@@ -141,6 +141,7 @@ namespace Game.Tests
             CupsShuffleDoor goal = NewDoor(1f);
             goal.Init(SideType.Right);
             CupsShuffleCharacter character = NewCharacter("CrimsonCloak");
+            Engine.Set(character, "m_RunningAudio", null);
             character.Init(NewDoor(0f));
             Assert.Equal(0.75f, character.Visual.transform.localScale.x);
 

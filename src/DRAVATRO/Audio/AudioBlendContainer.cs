@@ -12,6 +12,7 @@ namespace DRAVATRO.Audio
 
 		bool m_ContainAudioSource = false;
 		bool m_IsPlaying = false;
+		float m_Volume = 1.0f;
 
 		// Serialized fields
 		public float m_BlendPower;
@@ -160,6 +161,8 @@ namespace DRAVATRO.Audio
 
 		public override void SetVolume(float i_Volume)
 		{
+			// Kept to scale the blend volumes that SetPower applies every frame.
+			m_Volume = i_Volume;
 			base.SetVolume(i_Volume);
 			for (int groupIndex = 0; groupIndex < m_AudioEventGroupList.Count; groupIndex++)
 			{
@@ -250,7 +253,7 @@ namespace DRAVATRO.Audio
 				{
 					if (IsInRange(m_BlendPower, i_AudioEvent.m_EndCurve.keys[0].time, i_AudioEvent.m_EndCurve.keys[1].time))
 					{
-						i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_EndCurve.Evaluate(m_BlendPower));
+						i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_EndCurve.Evaluate(m_BlendPower) * m_Volume);
 						return;
 					}
 				}
@@ -259,13 +262,13 @@ namespace DRAVATRO.Audio
 				{
 					if (IsInRange(m_BlendPower, i_AudioEvent.m_StartCurve.keys[0].time, i_AudioEvent.m_StartCurve.keys[1].time))
 					{
-						i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_StartCurve.Evaluate(m_BlendPower));
+						i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_StartCurve.Evaluate(m_BlendPower) * m_Volume);
 						return;
 					}
 				}
 
-				// All preconditions fail, volume is at 100%
-				i_AudioEvent.m_AudioEvent.SetVolume(1);
+				// All preconditions fail, volume is at 100% of the container's
+				i_AudioEvent.m_AudioEvent.SetVolume(m_Volume);
 				return;
 			}
 
