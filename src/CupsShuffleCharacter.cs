@@ -137,7 +137,7 @@ public class CupsShuffleCharacter : MonoBehaviour
             Vector3 scale = Visual.transform.localScale;
             // Mirrors the visual by flipping x against Side; OnRunEnded restores the fixed scale
             // afterwards, so the flip lasts only during the run.
-            Visual.transform.localScale = new Vector3(-(float)(int)i_DoorGoal.Side * scale.x, scale.y, scale.z);
+            Visual.transform.localScale = new Vector3(-(int)i_DoorGoal.Side * scale.x, scale.y, scale.z);
         }
 
         m_Animator.SetTrigger("Run");

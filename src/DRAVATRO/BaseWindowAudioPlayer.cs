@@ -37,12 +37,12 @@ namespace DRAVATRO
         void OnIntroEnter()
         {
             // A null transform plays the sound without a position.
-            Singleton<DRAVATRO.Audio.AudioManager>.Instance.Play(m_AudioIn, (Transform)null);
+            Singleton<DRAVATRO.Audio.AudioManager>.Instance.Play(m_AudioIn, null);
         }
 
         void OnOutroEnter()
         {
-            Singleton<DRAVATRO.Audio.AudioManager>.Instance.Play(m_AudioOut, (Transform)null);
+            Singleton<DRAVATRO.Audio.AudioManager>.Instance.Play(m_AudioOut, null);
         }
     }
 }

@@ -37,8 +37,8 @@ namespace DRAVATRO.Audio
 					// Each event gets an equal band of 0..m_MaxPower. With 4 events the bands are
 					// 0-25, 25-50, 50-75 and 75-100. Neighbouring bands share an edge, so at
 					// exactly 25 both events are in range.
-					m_BlendAudioEvents[blendAudioEventIndex].m_StartPower = Mathf.Clamp((float)((float)blendAudioEventIndex / (float)m_BlendAudioEvents.Count) * m_MaxPower, 0, m_MaxPower);
-					m_BlendAudioEvents[blendAudioEventIndex].m_EndPower = Mathf.Clamp((float)((float)(blendAudioEventIndex + 1) / (float)m_BlendAudioEvents.Count) * m_MaxPower, 0, m_MaxPower);
+					m_BlendAudioEvents[blendAudioEventIndex].m_StartPower = Mathf.Clamp((float)blendAudioEventIndex / m_BlendAudioEvents.Count * m_MaxPower, 0, m_MaxPower);
+					m_BlendAudioEvents[blendAudioEventIndex].m_EndPower = Mathf.Clamp((float)(blendAudioEventIndex + 1) / m_BlendAudioEvents.Count * m_MaxPower, 0, m_MaxPower);
 				}
 			}
 		}
