@@ -248,9 +248,8 @@ public class CupsShuffleCharacter : MonoBehaviour
     private void InitRunningVFX()
     {
         Transform root = this.transform.FindNode("rootNODE");
-        string prefabPath = this.RUNNING_VFX_PATH;
 
-        GameObject prefab = AssetbundleManager.Instance.GetAssetBundle("generic").LoadAsset<GameObject>(prefabPath);
+        GameObject prefab = AssetbundleManager.Instance.GetAssetBundle("generic").LoadAsset<GameObject>(this.RUNNING_VFX_PATH);
         prefab = GameObject.Instantiate<GameObject>(prefab);
 
         prefab.transform.SetParent(root);

@@ -296,8 +296,7 @@ public class MysterySelectorWindow : BaseWindow
     protected Sprite LoadSprite(string path)
     {
         // Paths are given without extension and looked up as .png in the "generic" bundle.
-        var l_Sprite = AssetbundleManager.Instance.GetAssetBundle("generic").LoadAsset<Sprite>(path + ".png");
-        return l_Sprite;
+        return AssetbundleManager.Instance.GetAssetBundle("generic").LoadAsset<Sprite>(path + ".png");
     }
 
     public void OnClick_Back()

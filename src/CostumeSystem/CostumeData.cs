@@ -71,8 +71,7 @@ namespace CostumeSystem
         public virtual CostumeType GetType(string i_CharacterName)
         {
             // Enum.Parse is case-sensitive here and throws on unknown names.
-            CostumeType enumType = (CostumeType)Enum.Parse(typeof(CostumeType), m_Type);
-            return enumType;
+            return (CostumeType)Enum.Parse(typeof(CostumeType), m_Type);
         }
 
         public override void AddInIcon(Transform i_Parent)

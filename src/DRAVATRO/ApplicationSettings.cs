@@ -7,7 +7,7 @@ using UnityEngine;
 namespace DRAVATRO
 {
     /// <summary>
-    /// The build's settings: version and bundle name from the application, the store platform from
+    /// The build's settings: version from the application, the store platform from
     /// Settings/ApplicationSettings.json.
     /// </summary>
     public static class ApplicationSettings
@@ -17,11 +17,6 @@ namespace DRAVATRO
         public static string GetSVNVersion()
         {
             return Application.version;
-        }
-
-        public static string GetBundleName()
-        {
-            return Application.identifier;
         }
 
         public static ApplicationSetting.PlatformType GetPlatformType()

@@ -115,8 +115,6 @@ namespace DRAVATRO
 			else
 			{
 				string svnVersion = ApplicationSettings.GetSVNVersion();
-				string appName = ApplicationSettings.GetBundleName();
-				string sceneBuildType = "final";
 
 				m_ServerPath = string.Format("https://s3.us-east-2.amazonaws.com/com.example.game.assetbundles/{0}/{1}/", svnVersion, m_Platform);
 			}

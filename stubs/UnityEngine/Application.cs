@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine, which cannot be had here: Application, whose paths, version,
-// identifier and reachability the host may set (the device would give them), and Resources, which
-// gives the assets the host placed.
+// Stand-in for the Unity engine, which cannot be had here: Application, whose paths, version and
+// reachability the host may set (the device would give them), and Resources, which gives the
+// assets the host placed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +18,6 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } = Path.GetTempPath();
         public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static string version { get; set; } = "1.0";
-        public static string identifier { get; set; } = "com.example.game";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>
