@@ -30,7 +30,7 @@ public class CostumeBonanzaManager : Singleton<CostumeBonanzaManager>
 
     private string m_SourceURL = string.Empty;
 
-    private List<System.Collections.Generic.Dictionary<string, object>> m_CleanMediaData = new List<System.Collections.Generic.Dictionary<string, object>>();
+    private List<Dictionary<string, object>> m_CleanMediaData = new List<Dictionary<string, object>>();
     private string m_RemoteText;
     #endregion
     #region Public variables

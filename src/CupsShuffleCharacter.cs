@@ -115,8 +115,8 @@ public class CupsShuffleCharacter : MonoBehaviour
         if(string.IsNullOrEmpty(m_RunningVoId) == false)
         {
             // Enum.Parse throws if the id does not match an AudioID_Global name exactly.
-            RenneVan.AudioID_Global foodID = (RenneVan.AudioID_Global)System.Enum.Parse(typeof(RenneVan.AudioID_Global), m_RunningVoId);
-            VOManager.Instance.Play(foodID, VOManager.PlayMode.Ignorable);    
+            RenneVan.AudioID_Global runningVoID = (RenneVan.AudioID_Global)System.Enum.Parse(typeof(RenneVan.AudioID_Global), m_RunningVoId);
+            VOManager.Instance.Play(runningVoID, VOManager.PlayMode.Ignorable);    
         }
 
         // The door is switched before moving, so the character is listed behind the target door

@@ -18,10 +18,10 @@ namespace DRAVATRO.Assetbundles
 			public string m_TypeName;
 			public string m_Method;
 
-			public DynamicCall(Type type, MethodInfo methodName)
+			public DynamicCall(Type type, MethodInfo method)
 			{
 				m_TypeName = type.AssemblyQualifiedName;
-				m_Method = methodName.Name;
+				m_Method = method.Name;
 			}
 
 			public List<string> GetAssetbundleNames()
@@ -33,10 +33,12 @@ namespace DRAVATRO.Assetbundles
 
 				// The declaring type's base must expose a static Instance property; its getter
 				// supplies the object that the method is invoked on with no arguments.
-				var cdRules = type.BaseType.GetMethod("get_Instance").Invoke(null, null);
-				return mInfo.Invoke(cdRules, null) as List<string>;
+				var instance = type.BaseType.GetMethod("get_Instance").Invoke(null, null);
+				return mInfo.Invoke(instance, null) as List<string>;
 			}
-		}		public List<string> GetAllAssetbundleNames()
+		}
+
+		public List<string> GetAllAssetbundleNames()
 		{
 			List<string> returnedBundles = new List<string>();
 			foreach (DynamicCall call in m_DynamicCalls)
