@@ -515,55 +515,55 @@ namespace DRAVATRO
 		/// <summary>
 		/// Registers the on bundle loading progression.
 		/// </summary>
-		/// <param name="m_Action">M_ action.</param>
-		public void RegisterOnBundleLoadingProgression(Action<float> m_Action)
+		/// <param name="i_Action">The action.</param>
+		public void RegisterOnBundleLoadingProgression(Action<float> i_Action)
 		{
-			m_OnBundleLoadingProgression += m_Action;
+			m_OnBundleLoadingProgression += i_Action;
 		}
 
 		/// <summary>
 		/// Unregisters the on bundle loading progression.
 		/// </summary>
-		/// <param name="m_Action">M_ action.</param>
-		public void UnregisterOnBundleLoadingProgression(Action<float> m_Action)
+		/// <param name="i_Action">The action.</param>
+		public void UnregisterOnBundleLoadingProgression(Action<float> i_Action)
 		{
-			m_OnBundleLoadingProgression -= m_Action;
+			m_OnBundleLoadingProgression -= i_Action;
 		}
 
 		/// <summary>
 		/// Registers the on bundle loaded.
 		/// </summary>
-		/// <param name="m_Action">M_ action.</param>
-		public void RegisterOnBundleLoaded(Action<AssetBundle> m_Action)
+		/// <param name="i_Action">The action.</param>
+		public void RegisterOnBundleLoaded(Action<AssetBundle> i_Action)
 		{
-			m_OnBundleLoaded += m_Action;
+			m_OnBundleLoaded += i_Action;
 		}
 
 		/// <summary>
 		/// Unregisters the on bundle loaded.
 		/// </summary>
-		/// <param name="m_Action">M_ action.</param>
-		public void UnregisterOnBundleLoaded(Action<AssetBundle> m_Action)
+		/// <param name="i_Action">The action.</param>
+		public void UnregisterOnBundleLoaded(Action<AssetBundle> i_Action)
 		{
-			m_OnBundleLoaded -= m_Action;
+			m_OnBundleLoaded -= i_Action;
 		}
 
 		/// <summary>
 		/// Registers the on bundle unloaded.
 		/// </summary>
-		/// <param name="m_Action">M_ action.</param>
-		public void RegisterOnBundleUnloaded(Action<AssetBundle> m_Action)
+		/// <param name="i_Action">The action.</param>
+		public void RegisterOnBundleUnloaded(Action<AssetBundle> i_Action)
 		{
-			m_OnBundleUnloaded += m_Action;
+			m_OnBundleUnloaded += i_Action;
 		}
 
 		/// <summary>
 		/// Unregisters the on bundle unloaded.
 		/// </summary>
-		/// <param name="m_Action">M_ action.</param>
-		public void UnregisterOnBundleUnloaded(Action<AssetBundle> m_Action)
+		/// <param name="i_Action">The action.</param>
+		public void UnregisterOnBundleUnloaded(Action<AssetBundle> i_Action)
 		{
-			m_OnBundleUnloaded -= m_Action;
+			m_OnBundleUnloaded -= i_Action;
 		}
 
 		#endregion
